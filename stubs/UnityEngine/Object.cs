@@ -50,6 +50,7 @@ namespace UnityEngine {
 		public bool activeInHierarchy { get { return active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 		public void SetActive (bool value) { active = value; Host.Activate(this); }
 		public T GetComponent<T> () {
+			if (destroyed) throw new InvalidOperationException("The object of type GameObject has been destroyed: " + name);
 			foreach (Component c in components) if (c is T found) return found;
 			return default(T);
 		}
