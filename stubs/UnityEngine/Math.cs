@@ -26,7 +26,8 @@ namespace UnityEngine {
 		// Exact, so List.Contains matches only the very same coordinates.
 		public override bool Equals (object o) { return o is Vector3 v && v.x == x && v.y == y && v.z == z; }
 		public override int GetHashCode () { return HashCode.Combine(x, y, z); }
-		public override string ToString () { return string.Format(CultureInfo.InvariantCulture, "({0:0.##}, {1:0.##}, {2:0.##})", x, y, z); }
+		public override string ToString () { return string.Format(CultureInfo.InvariantCulture, "({0}, {1}, {2})", Round(x), Round(y), Round(z)); }
+		static double Round (float f) { return Math.Round(f, 2) + 0.0; }
 	}
 
 	public struct Quaternion {
