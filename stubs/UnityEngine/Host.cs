@@ -87,7 +87,7 @@ namespace UnityEngine {
 				destroys.Remove(d);
 				d.obj.Kill();
 			}
-			foreach (GameObject o in objects.ToArray()) SendAll(o, "OnLevelWasLoaded", index);
+			foreach (GameObject o in objects.ToArray()) if (o.activeInHierarchy) SendAll(o, "OnLevelWasLoaded", index);
 		}
 
 		internal static void LoadLevel (int index) {
