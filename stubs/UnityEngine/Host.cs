@@ -68,11 +68,16 @@ namespace UnityEngine {
 			Each("LateUpdate");
 			Each("OnGUI");
 			Step(true);
+			Sweep();
+			if (pending >= 0) Load(pending);
+		}
+
+		// Timed destroys that are due.
+		static void Sweep () {
 			foreach (var d in destroys.ToArray()) if (d.time <= Time.time) {
 				destroys.Remove(d);
 				if (!d.obj.destroyed) d.obj.Kill();
 			}
-			if (pending >= 0) Load(pending);
 		}
 
 		static void Load (int index) {
@@ -83,10 +88,7 @@ namespace UnityEngine {
 			build(scenes[index]);
 			building = false;
 			Activate(null);
-			foreach (var d in destroys.ToArray()) if (d.time <= Time.time && !d.obj.destroyed) {
-				destroys.Remove(d);
-				d.obj.Kill();
-			}
+			Sweep();
 			foreach (GameObject o in objects.ToArray()) if (o.activeInHierarchy) SendAll(o, "OnLevelWasLoaded", index);
 		}
 
