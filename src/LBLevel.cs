@@ -23,6 +23,8 @@ public class LBLevel : MonoBehaviour {
 	public GameObject ploskost;
 	public tk2dTextMesh starsStat, tip;
 	bool opened;
+	// The zone offsets below are relative, so a page enabled again keeps its first layout.
+	bool shifted;
 
 	int levelNum;
 	int levelZone;
@@ -92,14 +94,16 @@ public class LBLevel : MonoBehaviour {
 			emptyStars[1].transform.localPosition = new Vector3(-0.7f, 0.28f, 0);
 			emptyStars[2].transform.localPosition = new Vector3(0.7f, 0.28f, 0);
 
-			chartStars[1].ClipRect = new Rect(0.35f, 0, 1, 1);
-			chartStars[1].gameObject.transform.localPosition -= new Vector3(0.1f, 0.2f, 0);
+			if (!shifted) {
+				chartStars[1].ClipRect = new Rect(0.35f, 0, 1, 1);
+				chartStars[1].gameObject.transform.localPosition -= new Vector3(0.1f, 0.2f, 0);
 
-			chartStars[2].ClipRect = new Rect(0.35f, 0, 1, 1);
-			chartStars[2].gameObject.transform.localPosition -= new Vector3(0.1f, 0.2f, 0);
+				chartStars[2].ClipRect = new Rect(0.35f, 0, 1, 1);
+				chartStars[2].gameObject.transform.localPosition -= new Vector3(0.1f, 0.2f, 0);
 
-			to2star_int.gameObject.transform.localPosition -= new Vector3(0, 0.2f, 0);
-			to3star_int.gameObject.transform.localPosition -= new Vector3(0, 0.2f, 0);
+				to2star_int.gameObject.transform.localPosition -= new Vector3(0, 0.2f, 0);
+				to3star_int.gameObject.transform.localPosition -= new Vector3(0, 0.2f, 0);
+			}
 
 			stars[1].transform.localPosition = new Vector3(-0.7f, 0.28f, 0);
 			stars[2].transform.localPosition = new Vector3(0.7f, 0.28f, 0);
@@ -130,8 +134,10 @@ public class LBLevel : MonoBehaviour {
 			emptyStars[2].transform.localPosition = new Vector3(0, 0.28f, 0);
 
 			chartStars[2].ClipRect = new Rect(0.67f, 0, 1, 1);
-			chartStars[2].gameObject.transform.localPosition -= new Vector3(0.2f, 0.4f, 0);
-			to3star_int.gameObject.transform.localPosition -= new Vector3(0, 0.4f, 0);
+			if (!shifted) {
+				chartStars[2].gameObject.transform.localPosition -= new Vector3(0.2f, 0.4f, 0);
+				to3star_int.gameObject.transform.localPosition -= new Vector3(0, 0.4f, 0);
+			}
 
 			stars[2].transform.localPosition = new Vector3(0, 0.28f, 0);
 
@@ -150,6 +156,7 @@ public class LBLevel : MonoBehaviour {
 			if (record > 0 && record <= to3star) stars[2].SetActive(true);
 			break;
 		}
+		shifted = true;
 
 		// The paid unlock opens every level regardless of zone or progress.
 		if (DataController.data.proVer) openLevel();

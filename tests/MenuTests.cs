@@ -138,6 +138,10 @@ public class MenuTests : IDisposable {
 		});
 		OpenBook(1);
 		Assert.Equal(new[] { "123", "12", "1", "", "", "2", "23", "", "3" }, new[] { 4, 5, 6, 7, 20, 21, 22, 40, 41 }.Select(Stars));
+		Vector3[] laid = { Page(20).chartStars[1].transform.localPosition, Page(40).to3star_int.transform.localPosition };
+		Menu.LevelsBook.SetActive(false);
+		Menu.LevelsBook.SetActive(true);
+		Assert.Equal(laid, new[] { Page(20).chartStars[1].transform.localPosition, Page(40).to3star_int.transform.localPosition });
 	}
 
 	[Fact]
