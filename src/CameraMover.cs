@@ -7,7 +7,7 @@ public class CameraMover : MonoBehaviour {
 	/// Dead zone around each target: an axis is only rewritten while it is more than 0.00095 units
 	/// from newX, newY or newZ, so the camera settles instead of creeping.
 	/// </summary>
-	static float greh = 0.00095f;
+	static float deadZone = 0.00095f;
 
 	public float smoothTimeZoom;
 
@@ -34,7 +34,7 @@ public class CameraMover : MonoBehaviour {
 	public static Swiper swiper;
 
 	//for game rotation
-	private Vector3 orbiTarget = new Vector3(0.0f, 0.0f, 18.0f);
+	private Vector3 orbitTarget = new Vector3(0.0f, 0.0f, 18.0f);
 	
 	private float distance = 18.0f;
 	
@@ -80,17 +80,17 @@ public class CameraMover : MonoBehaviour {
 			
 			//smooth zoom
 			newZPos = Mathf.SmoothDamp(transform.position.z, newZ, ref zVelocity, smoothTimeZoom);
-			if (transform.position.z < newZ-greh || transform.position.z > newZ+greh) {
+			if (transform.position.z < newZ-deadZone || transform.position.z > newZ+deadZone) {
 				transform.position = new Vector3(transform.position.x, transform.position.y, newZPos);
 			}
 			//smooth x movement
 			newXPos = Mathf.SmoothDamp(transform.position.x, newX, ref xVelocity, smoothTimeZoom);
-			if (transform.position.x < newX-greh || transform.position.x > newX+greh) {
+			if (transform.position.x < newX-deadZone || transform.position.x > newX+deadZone) {
 				transform.position = new Vector3(newXPos, transform.position.y, transform.position.z);
 			}
 			//smooth y movement
 			newYPos = Mathf.SmoothDamp(transform.position.y, newY, ref yVelocity, smoothTimeZoom);
-			if (transform.position.y < newY-greh || transform.position.y > newY+greh) {
+			if (transform.position.y < newY-deadZone || transform.position.y > newY+deadZone) {
 				transform.position = new Vector3(transform.position.x, newYPos, transform.position.z);
 			}
 			if (swiper.swipeLeft || swiper.swipeRight || swiper.swipeUp || swiper.swipeDown) {
@@ -162,9 +162,9 @@ public class CameraMover : MonoBehaviour {
 			}   
 			y = ClampAngle(y, -30, 80);
 			var rotation = Quaternion.Euler(y, x, 0);
-			// Orbits the point (0,0,18) at radius distance. With no rotation the camera sits at
+			// Orbits orbitTarget at radius distance. With no rotation the camera sits at
 			// the origin.
-			var position = rotation * new Vector3(0.0f, 0.0f, -distance) + new Vector3(0,0,18);
+			var position = rotation * new Vector3(0.0f, 0.0f, -distance) + orbitTarget;
 			transform.position = position;
 			transform.rotation = rotation;
 		}
