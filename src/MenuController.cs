@@ -127,7 +127,7 @@ public class MenuController : MonoBehaviour {
 							theBullet.GetComponent<Rigidbody>().angularVelocity = new Vector3(Random.Range(-5, 5), Random.Range(-5, 5), Random.Range(-5, 5));
 							timer = 0;
 						}
-						gameSounds.data.GetComponent<AudioSource>().PlayOneShot(gameSounds.data.woofs[(int) Random.Range(0, gameSounds.data.woofs.Length)]);
+						gameSounds.data.GetComponent<AudioSource>().PlayOneShot(gameSounds.data.woofs[Random.Range(0, gameSounds.data.woofs.Length)]);
 					}
 				}
 			}
@@ -235,22 +235,17 @@ public class MenuController : MonoBehaviour {
 			// newZ is cast to int, so only the values 300, 50, 0 and -50 are handled.
 			switch ((int)CameraMover.newZ) {
 			case 300:
-				float newX;
 				// Leaving the book returns to the level list nearest the page: x ≤ -120 goes to
 				// zone 1, up to 105 goes to zone 2, and beyond that goes to zone 3.
 				if (CameraMover.newX <= -120) {
-					newX = -20;
-					CameraMover.newX = newX;
+					CameraMover.newX = -20;
 				}
 				else if (CameraMover.newX <= 105) {
-					newX = 0;
-					CameraMover.newX = newX;
+					CameraMover.newX = 0;
 				}
 				else {
-					newX = 20;
-					CameraMover.newX = newX;
+					CameraMover.newX = 20;
 				}
-				CameraMover.newX = newX;
 				CameraMover.newZ = 50;
 				break;
 			case 50:
