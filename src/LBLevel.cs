@@ -57,10 +57,7 @@ public class LBLevel : MonoBehaviour {
 		// Only hours, minutes and seconds are shown, so whole days drop out. For example, 90000 s
 		// shows 01:00:00.
 		System.TimeSpan time = System.TimeSpan.FromSeconds(LevelsData.data.Stat[levelNum].timeSpend);
-		string str = time.ToString();
-		string format = "{0:D2}:{1:D2}:{2:D2}";
-		str = string.Format(format, time.Hours, time.Minutes, time.Seconds);
-		timeSpendTxt.text = str;
+		timeSpendTxt.text = string.Format("{0:D2}:{1:D2}:{2:D2}", time.Hours, time.Minutes, time.Seconds);
 
 		tip.gameObject.SetActive(false);
 
@@ -205,10 +202,10 @@ public class LBLevel : MonoBehaviour {
 	/// The parameter is a throw count. Russian forms are chosen by exact count (1, 2–4, other),
 	/// while English only distinguishes one from many.
 	/// </summary>
-	public string GetGoodTextThrows (int stars) {
+	public string GetGoodTextThrows (int throws) {
 		string resString = string.Empty;
 		if (PlayerPrefs.GetString("Language") == "ru") {
-			switch (stars) {
+			switch (throws) {
 			case 1:
 				resString = "1 БРОСОК";
 				break;
@@ -222,15 +219,15 @@ public class LBLevel : MonoBehaviour {
 				resString = "4 БРОСКА";
 				break;
 			default:
-				resString = stars.ToString() + " БРОСКОВ";
+				resString = throws.ToString() + " БРОСКОВ";
 				break;
 			}
 		}
 		else {
-			if (stars == 1)
-				resString = stars.ToString() + " THROW";
+			if (throws == 1)
+				resString = throws.ToString() + " THROW";
 			else
-				resString = stars.ToString() + " THROWS";
+				resString = throws.ToString() + " THROWS";
 		}
 		return resString;
 	}
