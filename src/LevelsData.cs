@@ -112,8 +112,8 @@ public class LevelsData : MonoBehaviour {
 	/// Zeroes every entry but keeps the list length, so Stat indices stay valid.
 	/// </summary>
 	public void Clear () {
-		foreach (Stats LevelInfo in Stat) {
-			LevelInfo.attempts = 0; LevelInfo.record = 0; LevelInfo.timeSpend = 0;
+		foreach (Stats levelStats in Stat) {
+			levelStats.attempts = 0; levelStats.record = 0; levelStats.timeSpend = 0;
 		}
 		Save();
 	}
