@@ -91,11 +91,10 @@ public class LBLevel : MonoBehaviour {
 			emptyStars[1].transform.localPosition = new Vector3(-0.7f, 0.28f, 0);
 			emptyStars[2].transform.localPosition = new Vector3(0.7f, 0.28f, 0);
 
+			chartStars[1].ClipRect = new Rect(0.35f, 0, 1, 1);
+			chartStars[2].ClipRect = new Rect(0.35f, 0, 1, 1);
 			if (!shifted) {
-				chartStars[1].ClipRect = new Rect(0.35f, 0, 1, 1);
 				chartStars[1].gameObject.transform.localPosition -= new Vector3(0.1f, 0.2f, 0);
-
-				chartStars[2].ClipRect = new Rect(0.35f, 0, 1, 1);
 				chartStars[2].gameObject.transform.localPosition -= new Vector3(0.1f, 0.2f, 0);
 
 				to2star_int.gameObject.transform.localPosition -= new Vector3(0, 0.2f, 0);
